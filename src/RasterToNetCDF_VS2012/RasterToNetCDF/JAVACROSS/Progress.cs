@@ -83,6 +83,7 @@ namespace JALTAVIK
             label.Top = (panel.Height - label.Height) / 2;
             Thread.Sleep(0);
             Refresh();
+            Application.DoEvents();
         }
 
         public bool CloseOnClick

@@ -152,7 +152,7 @@ namespace DorviRa {
 
 			//drasario button
 			this.about = new PictureBox();
-			this.about.Image = (Image) RasterToNetCDF.Properties.Resources.drasario_logo_sm;
+			this.about.Image = (Image) RasterToNetCDF.Properties.Resources.eden_logo_sm;
 			this.about.Width = about.Image.Width + 2;
 			this.about.Height = about.Image.Height + 2;
 			this.about.BorderStyle = BorderStyle.FixedSingle;
