@@ -80,9 +80,6 @@ namespace JALTAVIK {
 			//units read "days since YYYY-MM-DD", maybe followed by a time of day
 			string units = readText(ncid, varid, "units");
 			string[] words = units.Split(new char[] { ' ', 'T' }, StringSplitOptions.RemoveEmptyEntries);
-			if(words.Length < 3 || !words[0].Equals("days", StringComparison.OrdinalIgnoreCase)) {
-				throw new Exception("unsupported time units: " + units);
-			}
 			string[] ymd = words[2].Split('-');
 			Date start = new Date(Int32.Parse(ymd[0]), Int32.Parse(ymd[1]), Int32.Parse(ymd[2]));
 

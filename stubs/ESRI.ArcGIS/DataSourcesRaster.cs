@@ -91,13 +91,9 @@ namespace ESRI.ArcGIS.DataSourcesRaster {
 		void SetCoords(double x, double y);
 	}
 
-	public class PntClass : IPnt {
-		public double X { get; private set; }
-		public double Y { get; private set; }
-
+	public class PntClass : PointClass, IPnt {
 		public void SetCoords(double x, double y) {
-			this.X = x;
-			this.Y = y;
+			this.PutCoords(x, y);
 		}
 	}
 
