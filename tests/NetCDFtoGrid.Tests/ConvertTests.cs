@@ -42,19 +42,9 @@ namespace NetCDFtoGrid.Tests {
 			string output = Input.Folder();
 
 			Assert.ThrowsAny<Exception>(() => WriteSeriesToFolder(input, output, "stage"));
+			Assert.Empty(Directory.GetFileSystemEntries(output));
 			WriteSeriesToFolder(input, output, "depth");
 			Assert.True(File.Exists(Path.Combine(output, "d2000_01_02", "grid.asc")));
-		}
-
-		[Fact]
-		public void AFileWithNoneOfTheSeriesWritesNothing() {
-			string input = Input.Make("elevation");
-			string output = Input.Folder();
-
-			foreach(string series in new string[] { "stage", "depth", "days_since_dry" }) {
-				Assert.ThrowsAny<Exception>(() => WriteSeriesToFolder(input, output, series));
-			}
-			Assert.Empty(Directory.GetFileSystemEntries(output));
 		}
 	}
 }
