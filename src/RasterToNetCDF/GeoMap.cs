@@ -104,6 +104,10 @@ namespace JALTAVIK {
 			System.IO.StreamReader inputFile = new System.IO.FileInfo(fileName).OpenText();
 			int NCols, NRows, NoData;
 			mapInfo = GetMapInfo(inputFile, out NCols, out NRows, out NoData);
+			if (mapInfo == null) {
+				inputFile.Close();
+				throw new Exception("Unable to read the header of ASCII grid: " + fileName);
+			}
 			
 			float[,] m = new float[NCols, NRows];
 			char[] split = { ' ' };
@@ -124,6 +128,8 @@ namespace JALTAVIK {
 				}
 			}
 			catch {
+				inputFile.Close();
+				throw;
 			}
 			inputFile.Close();
 
