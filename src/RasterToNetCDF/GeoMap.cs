@@ -104,14 +104,11 @@ namespace JALTAVIK {
 			System.IO.StreamReader inputFile = new System.IO.FileInfo(fileName).OpenText();
 			int NCols, NRows, NoData;
 			mapInfo = GetMapInfo(inputFile, out NCols, out NRows, out NoData);
-			if (mapInfo == null) {
-				inputFile.Close();
-				throw new Exception("Unable to read the header of ASCII grid: " + fileName);
-			}
 			
 			float[,] m = new float[NCols, NRows];
 			char[] split = { ' ' };
 			try {
+				if (mapInfo == null) throw new Exception("Unable to read the header of ASCII grid: " + fileName);
 				string[] values;
 				float value;
 				for (int y = 0; y < NRows; y++) {
