@@ -9,7 +9,7 @@ namespace DorviRa {
 	public class MainForm : Form {
 		#region constants
 		//user interface layout constants
-		private static readonly Font DEFAULT_FONT = new Font(FontFamily.GenericSansSerif, (float) 8);
+		private static readonly Font DEFAULT_FONT = new Font(FontFamily.GenericSansSerif, 8);
 		private static readonly Color BACK_COLOR = Color.Beige;
 		private static readonly Color TEXT_COLOR = Color.Black;
 		private static readonly Color TEXT_BOX_COLOR = Color.White;
@@ -28,7 +28,7 @@ namespace DorviRa {
 		public const int MESSAGE_WAIT_TIME = 3000; //in milliseconds
 
 		//DRASARIO grid constants
-		private static readonly MapInfo DRASARIO_MAPINFO = new MapInfo((double) 400*1158, (double) 400*6975, (double) 400);
+		private static readonly MapInfo DRASARIO_MAPINFO = new MapInfo(DRASARIO_XCORNER, DRASARIO_YCORNER, DRASARIO_CELLSIZE);
 		
 		//netcdf format and name constants
 		private const string DRASARIO_VARIABLE_NAME = "stage";
@@ -152,7 +152,7 @@ namespace DorviRa {
 
 			//drasario button
 			this.about = new PictureBox();
-			this.about.Image = (Image) RasterToNetCDF.Properties.Resources.eden_logo_sm;
+			this.about.Image = RasterToNetCDF.Properties.Resources.eden_logo_sm;
 			this.about.Width = about.Image.Width + 2;
 			this.about.Height = about.Image.Height + 2;
 			this.about.BorderStyle = BorderStyle.FixedSingle;
@@ -175,7 +175,7 @@ namespace DorviRa {
 			//
 			this.Resize += this.MainForm_Resize;
 			this.LayoutForm();
-			this.MinimumSize = new Size(MINIMUM_FORM_WIDTH, this.controlPanel.Height + (this.Height - this.ClientRectangle.Height) + (20));
+			this.MinimumSize = new Size(MINIMUM_FORM_WIDTH, this.controlPanel.Height + (this.Height - this.ClientRectangle.Height) + 20);
 		}
 
 		private void about_Click(object sender, EventArgs e) {
@@ -333,8 +333,8 @@ namespace DorviRa {
 			this.inputFileBrowse.Left = this.controlPanel.ClientRectangle.Width - this.inputFileBrowse.Width;
 			this.inputFileBrowse.Top = this.inputFileLabel.Bottom;
 			//place input file directly below, occupying the rest of the space
-			this.inputFile.Left = (0);
-			this.inputFile.Top = (this.inputFileBrowse.Top);
+			this.inputFile.Left = 0;
+			this.inputFile.Top = this.inputFileBrowse.Top;
 			this.inputFile.Width = this.inputFileBrowse.Left - this.inputFile.Left - CONTROL_GAP_H;
 
 			#endregion
