@@ -36,7 +36,7 @@ namespace JALTAVIK {
 			return new GeoMap(vals, mapinfo, noDate);
 		}
 
-		public static void FromGeoMap2() {
+		public static void WriteTestGrid() {
 
 			string testFolder = @"c:\testGridFolder";
 
@@ -51,7 +51,7 @@ namespace JALTAVIK {
 			//now we can create the output
 			int nbands = 10;
 			int nHeight = 10;
-			double offset = (double) 400;
+			double offset = 400;
 
 			IRasterDataset2 outgrid = (IRasterDataset2)
 				workspace.CreateRasterDataset("test", "GRID", UpperLeft,
@@ -78,12 +78,9 @@ namespace JALTAVIK {
 			//create a POINT to tell the pixel block what to write and from where to write it.
 			//e.g. (0,0) means write the upper right pixel
 
-			int startCellX = (int) x;
-			int startCellY = (int) y;
-
 			//POINT - like POINT in Win32 graphics.
 			IPnt pnt2 = new PntClass();
-			pnt2.SetCoords((double) startCellX, (double) startCellY);
+			pnt2.SetCoords(x, y);
 
 			//make the new pixel block - remember this is a SET for the data to be written.  So 
 			//the height and width of this pixel block should be the size of the area to be written
@@ -265,9 +262,9 @@ namespace JALTAVIK {
 			//initialize out cell value to nan, in case we aren't able to read a cell value or translate it properly
 			float outcell;
 			IRasterProps rp = (IRasterProps) raster;
-			float nanDouble;
-			if(!float.TryParse((rp.NoDataValue).ToString(), out nanDouble)) {
-				nanDouble = float.NaN;
+			float noData;
+			if(!float.TryParse(rp.NoDataValue.ToString(), out noData)) {
+				noData = float.NaN;
 			}
 			rc = raster.CreateCursor();
 			do {
@@ -281,7 +278,7 @@ namespace JALTAVIK {
 						} else {
 							if(!float.TryParse(val.ToString(), out outcell)) {
 								outcell = float.NaN;
-							} else if(!float.IsNaN(nanDouble) && outcell == nanDouble) {
+							} else if(!float.IsNaN(noData) && outcell == noData) {
 								outcell = float.NaN;
 							}
 						}
