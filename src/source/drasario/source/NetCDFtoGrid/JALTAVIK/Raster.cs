@@ -14,7 +14,7 @@ namespace JALTAVIK {
 			IRasterWorkspace rws = (IRasterWorkspace) wf.OpenFromFile(rasterPath, 0);
 			IRasterDataset rd = rws.OpenRasterDataset(rasterName);
 			IRasterLayer rl = new RasterLayerClass();
-			rl.CreateFromDataset((rd));
+			rl.CreateFromDataset(rd);
 			return rl.Raster;
 		}
 
@@ -142,7 +142,7 @@ namespace JALTAVIK {
 			//this helper function merely returns an IRasterWorkspace2 from a given directory string
 			outRasterWorkspace = createRasterWorkspace(directoryName);
 
-			outRasterDataset = (IRasterDataset)
+			outRasterDataset =
 				outRasterWorkspace.CreateRasterDataset(fileName, "GRID", UpperLeft, 200, 100,
 					1, 1, 1, rstPixelType.PT_DOUBLE, new UnknownCoordinateSystemClass(), true);
 
