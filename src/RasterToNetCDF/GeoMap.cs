@@ -60,8 +60,14 @@ namespace JALTAVIK {
 
 			int ncid;
 			NetCDF.nc_open(netCdfFile, NetCDF.cmode.NC_NOWRITE, out ncid);
-			float[,] tem = NetCDF.readVariable2D(ncid, variableName);
-			this.mapInfo = NetCDF.getMapInfo(ncid);
+			float[,] tem;
+			try {
+				tem = NetCDF.readVariable2D(ncid, variableName);
+				this.mapInfo = NetCDF.getMapInfo(ncid);
+			}
+			finally {
+				NetCDF.nc_close(ncid);
+			}
 			this.date = Date.NOT_A_DATE;
 
 			if (this.mapInfo == null) throw new Exception("Unable to construct GeoMap from NetCDF file: " + netCdfFile);
@@ -115,7 +121,7 @@ namespace JALTAVIK {
 					values = inputFile.ReadLine().Split(split, StringSplitOptions.RemoveEmptyEntries);
 					for (int x = 0; x < NCols; x++) {
 						value = float.Parse(values[x]);
-						if ((int) value == NoData) {
+						if (value == NoData) {
 							m[x, y] = float.NaN;
 						}
 						else {
@@ -288,7 +294,7 @@ namespace JALTAVIK {
 					//Update t_mask so that it accounts for currently considered slice
 					for (int y = 0; y < slices[z].NRows; y++) {
 						for (int x = 0; x < slices[z].NCols; x++) {
-							if (slices[z].GetValue(x, y) != 0)
+							if (slices[z].GetValue(x, y) != 0 && !Double.IsNaN(slices[z].GetValue(x, y)))
 								t_mask[x, y] = 1;
 						}
 					}

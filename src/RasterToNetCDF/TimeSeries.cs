@@ -66,14 +66,23 @@ namespace JALTAVIK {
 			//Read in the 2-Dimensional variable from the NetCDF file
 			int ncid;
 			NetCDF.nc_open(netCdfFile, NetCDF.cmode.NC_NOWRITE, out ncid);
-			float[,,] tem = NetCDF.readVariable3D(ncid, variableName);
-			this.mapInfo = NetCDF.getMapInfo(ncid);
-			List<Date> dates = NetCDF.getDates(ncid);
+			float[,,] tem;
+			List<Date> dates;
+			try {
+				tem = NetCDF.readVariable3D(ncid, variableName);
+				this.mapInfo = NetCDF.getMapInfo(ncid);
+				dates = NetCDF.getDates(ncid);
+			}
+			finally {
+				NetCDF.nc_close(ncid);
+			}
 
 			this.maps = new List<GeoMap>();
 
 			//Create a Map for each 2-Dimensional slice
 			int numberOfMaps = tem.GetLength(2);
+			if (numberOfMaps == 0 || this.mapInfo == null || this.name == null)
+				throw new Exception("Unable to construct TimeSeries from NetCDF file: " + netCdfFile);
 			for (int i = 0; i < numberOfMaps; i++) {
 				float[,] currSlice = get2dSlice(tem, i);
 				maps.Add(new GeoMap(currSlice, mapInfo, dates[i]));
@@ -83,11 +92,6 @@ namespace JALTAVIK {
 			this.nCols = maps[0].NCols;
 
 			maps.Sort();
-
-			if (maps.Count == 0 || this.mapInfo == null || this.name == null)
-				throw new Exception("Unable to construct TimeSeries from NetCDF file: " + netCdfFile);
-
-			NetCDF.nc_close(ncid);
 		}
 
 		public TimeSeries(TimeSeries ts1, TimeSeries ts2) {

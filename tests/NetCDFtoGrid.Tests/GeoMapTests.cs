@@ -20,6 +20,18 @@ namespace NetCDFtoGrid.Tests {
 			Assert.ThrowsAny<Exception>(() => new GeoMap(Grid("400", "4 5 -1\n1 2\n")));
 			Assert.ThrowsAny<Exception>(() => new GeoMap(Grid("400", "4 5 -1\n1 two 3\n")));
 			Assert.ThrowsAny<Exception>(() => new GeoMap(Grid("four hundred", "4 5 -1\n1 2 3\n")));
+
+			//a value near NODATA_value is not no data
+			Assert.Equal(-1.5, new GeoMap(Grid("400", "4 5 -1\n-1.5 2 3\n")).GetValue(0, 1));
+		}
+
+		[Fact]
+		public void TheMaskHoldsTheCellsThatAreNotZeroNorNoData() {
+			string folder = Path.GetDirectoryName(Grid("400", "4 0 -1\n1 2 3\n"));
+			GeoMap.findMask(folder);
+
+			GeoMap mask = new GeoMap(Path.Combine(folder, "mask.asc"));
+			Assert.Equal(new double[] { 1, double.NaN, double.NaN, 1 }, new double[] { mask.GetValue(0, 0), mask.GetValue(1, 0), mask.GetValue(2, 0), mask.GetValue(0, 1) });
 		}
 	}
 }

@@ -6,6 +6,16 @@ using Xunit;
 
 namespace NetCDFtoGrid.Tests {
 	public class NetCDFTests {
+		private const string GRID = "dimensions:\n y = 2 ;\n x = 3 ;\nvariables:\n double y(y) ;\n double x(x) ;\n";
+		private const string COORDINATES = " y = 2790200, 2790600 ;\n x = 463400, 463800, 464200 ;\n";
+
+		//the files this process holds open
+		private static int OpenFiles() {
+			GC.Collect();
+			GC.WaitForPendingFinalizers();
+			return Directory.GetFileSystemEntries("/proc/self/fd").Length;
+		}
+
 		[Fact]
 		public void ReadsTheTimeSeriesOfADrasarioFile() {
 			TimeSeries series = new TimeSeries(Input.Make("stage"), "stage", true);
@@ -46,6 +56,26 @@ namespace NetCDFtoGrid.Tests {
 			string text = Path.Combine(Input.Folder(), "text.nc");
 			File.WriteAllText(text, "not netCDF");
 			Assert.ThrowsAny<Exception>(() => new TimeSeries(text, "stage", true));
+		}
+
+		[Fact]
+		public void AFileWithNoTimeStepsIsRefusedAsOne() {
+			string file = Input.Generate("netcdf input {\n" + GRID.Replace("dimensions:\n", "dimensions:\n time = UNLIMITED ;\n")
+				+ " double time(time) ;\n  time:units = \"days since 2000-01-01\" ;\n float stage(time, y, x) ;\ndata:\n" + COORDINATES + "}\n");
+
+			Exception e = Assert.Throws<Exception>(() => new TimeSeries(file, "stage", true));
+			Assert.StartsWith("Unable to construct TimeSeries from NetCDF file", e.Message);
+		}
+
+		[Fact]
+		public void TheFileIsClosedAfterAGridIsReadAndWhenItsVariableIsMissing() {
+			string grid = Input.Generate("netcdf input {\n" + GRID + " float stage(y, x) ;\ndata:\n" + COORDINATES + " stage = 1, 2, 3, 4, 5, 6 ;\n}\n");
+			string depth = Input.Make("depth");
+			int open = OpenFiles();
+
+			Assert.Equal(4, new GeoMap(grid, "stage").GetValue(0, 0));
+			Assert.ThrowsAny<Exception>(() => new TimeSeries(depth, "stage", true));
+			Assert.Equal(open, OpenFiles());
 		}
 	}
 }
