@@ -44,6 +44,10 @@ namespace JALTAVIK
         {
             dateType = DateType.YearMonth;
             
+            if (month > 12 || month < 1) {
+                throw new ArgumentException("Date(int, int): illegal month");
+            }
+            
             this.year = year;
             this.month = month;
             this.day = 0;
@@ -81,6 +85,11 @@ namespace JALTAVIK
         public int distance(Date date)
         {
             Date earlier, later;
+
+            if (date.TypeOfDate != dateType)
+            {
+                throw new ArgumentException("Date.distance(Date): dates are of different types");
+            }
 
             if (isBefore(date))
             {
