@@ -96,6 +96,8 @@ namespace DorviRa {
 			Image thumbNail = new Bitmap((int) (BROWSE_BUTTON_SIDE * scale), (int) (BROWSE_BUTTON_SIDE * scale));
 			Graphics graphic = Graphics.FromImage(thumbNail);
 			graphic.DrawImage(image, 0, 0, thumbNail.Width, thumbNail.Height);
+			graphic.Dispose();
+			image.Dispose();
 
 			//
 			// inputFileLabel
@@ -257,6 +259,7 @@ namespace DorviRa {
 					System.IO.Directory.CreateDirectory(outputFolder.Text);
 				} catch {
 					MessageBox.Show("Unable to create output folder.", "Error creating output folder");
+					return;
 				}
 			}
 
