@@ -6,7 +6,6 @@ using Xunit;
 
 namespace NetCDFtoGrid.Tests {
 	public class NetCDFTests {
-		private const string GRID = "dimensions:\n y = 2 ;\n x = 3 ;\nvariables:\n double y(y) ;\n double x(x) ;\n";
 		private const string COORDINATES = " y = 2790200, 2790600 ;\n x = 463400, 463800, 464200 ;\n";
 
 		//the files this process holds open
@@ -60,8 +59,8 @@ namespace NetCDFtoGrid.Tests {
 
 		[Fact]
 		public void AFileWithNoTimeStepsIsRefusedAsOne() {
-			string file = Input.Generate("netcdf input {\n" + GRID.Replace("dimensions:\n", "dimensions:\n time = UNLIMITED ;\n")
-				+ " double time(time) ;\n  time:units = \"days since 2000-01-01\" ;\n float stage(time, y, x) ;\ndata:\n" + COORDINATES + "}\n");
+			string file = Input.Generate("netcdf input {\ndimensions:\n time = UNLIMITED ;\n y = 2 ;\n x = 3 ;\nvariables:\n double time(time) ;\n"
+				+ "  time:units = \"days since 2000-01-01\" ;\n double y(y) ;\n double x(x) ;\n float stage(time, y, x) ;\ndata:\n" + COORDINATES + "}\n");
 
 			Exception e = Assert.Throws<Exception>(() => new TimeSeries(file, "stage", true));
 			Assert.StartsWith("Unable to construct TimeSeries from NetCDF file", e.Message);
@@ -69,7 +68,8 @@ namespace NetCDFtoGrid.Tests {
 
 		[Fact]
 		public void TheFileIsClosedAfterAGridIsReadAndWhenItsVariableIsMissing() {
-			string grid = Input.Generate("netcdf input {\n" + GRID + " float stage(y, x) ;\ndata:\n" + COORDINATES + " stage = 1, 2, 3, 4, 5, 6 ;\n}\n");
+			string grid = Input.Generate("netcdf input {\ndimensions:\n y = 2 ;\n x = 3 ;\nvariables:\n double y(y) ;\n double x(x) ;\n float stage(y, x) ;\n"
+				+ "data:\n" + COORDINATES + " stage = 1, 2, 3, 4, 5, 6 ;\n}\n");
 			string depth = Input.Make("depth");
 			int open = OpenFiles();
 
